@@ -46,7 +46,7 @@
                 // castling:
                 var kingSideCastling = false;
                 var queenSideCastling = false;
-                if (NeverMoved && Game.Status == GameStatus.Playing)
+                if (NeverMoved && Game.Status == GameStatus.Go)
                 {
                     var rook = Game.Board[0, At.Y] as Rook;
                     if (rook != null && rook.Side == Side && rook.NeverMoved)

@@ -615,7 +615,7 @@ namespace ChessModelViewSpace
 				}
 				bool queenside = false;
 				bool kingside = false;
-				if (this.NeverMoved && this.Game.Status == GameStatus.Normal)
+				if (this.NeverMoved && this.Game.Status == GameStatus.Go)
 				{
 					Rook rook = this.Game.Board[0, this.Y] as Rook;
 					if (rook != null && rook.Player == this.Player && rook.NeverMoved &&

@@ -96,7 +96,7 @@ namespace GameModelView
             // Is it time to castle?
             bool deniedLeft = false, deniedRight = false;
             if (this.NeverMoved
-                && Game.Status == GameStatus.Play    // You can't castle from out of check.
+                && Game.Status == GameStatus.Go    // You can't castle from out of check.
             )
             {
                 Rook rook = Game.Board[0, this.At.Y] as Rook;
