@@ -121,7 +121,7 @@ namespace WpfChess
             // Unhilite.
             controller.Selection = null;
 
-            if (ply.Moving.Side == Player.Second) {
+            if (ply.Moving.Side == Player.Black) {
                 index = controller.moveList.Items.Count - 1;
                 string oldLine = (string)controller.moveList.Items[index];
                 controller.moveList.Items[index] = oldLine + "  " + moveString;

@@ -106,9 +106,9 @@ namespace WpfChess
       System.Windows.Controls.TextBlock	control = (System.Windows.Controls.TextBlock)wpfController.boardGrid.Children[
                                               (7 - y) * 8 + x];
 
-      if (token != GameModelView.Token.Vacant) 
+      if (token != GameModelView.Token.Empty) 
       {
-        control.Foreground = (player == BoardGame.Player.Elroy) ?
+        control.Foreground = (player == BoardGame.Player.White) ?
                                         (System.Windows.Media.Brush)System.Windows.Media.Brushes.White
                                         : (System.Windows.Media.Brush)System.Windows.Media.Brushes.Black;
         control.Text = symbols[(int)token];
@@ -128,7 +128,7 @@ namespace WpfChess
 
       int     index;
 
-      if (previousMove.Moving.Side == BoardGame.Player.Rappacini) 
+      if (previousMove.Moving.Side == BoardGame.Player.Black) 
       {
         index = wpfController.moveList.Items.Count - 1;
 
