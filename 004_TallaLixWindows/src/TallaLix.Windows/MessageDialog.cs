@@ -65,21 +65,23 @@ namespace WinGameControls
             Controls.Add(messageText);
             top = Math.Max(top, messageText.Bottom) + Gap;
 
+            Button accept;
             if (buttons == MessageBoxButtons.OK)
             {
-                AcceptButton = AddButton("O&K", DialogResult.OK, top);
-                CancelButton = (IButtonControl)AcceptButton;
+                accept = AddButton("O&K", DialogResult.OK, top);
+                CancelButton = accept;
             }
             else if (buttons == MessageBoxButtons.YesNo)
             {
                 CancelButton = AddButton("&No", DialogResult.No, top);
-                AcceptButton = AddButton("&Yes", DialogResult.Yes, top);
+                accept = AddButton("&Yes", DialogResult.Yes, top);
             }
             else
             {
                 throw new NotSupportedException("All dialog types not yet implemented");
             }
-            ClientSize = new Size(DialogWidth, top + ((Control)AcceptButton).Height + Gap);
+            AcceptButton = accept;
+            ClientSize = new Size(DialogWidth, top + accept.Height + Gap);
         }
 
         /// <summary>
