@@ -248,6 +248,26 @@ namespace ChessTests
         }
 
         [Fact]
+        public void OtherVersionsSame6MovesNeedTheSameMoves()
+        {
+            // Plies four apart share start file and target rank in the first list, yet are other moves.
+            string[] differing = { "g1f3", "g8f6", "f3h4", "f6h5", "g2g3", "g7g6", "f2f4", "f7f5" };
+            string[] repeated = { "g1f3", "g8f6", "f3g1", "f6g8", "g1f3", "g8f6", "f3g1", "f6g8" };
+            foreach (string[] moves in new[] { differing, repeated })
+            {
+                var game = new GameModel.ChessModel();
+                var master = new ChessModelSpace.ChessModel();
+                foreach (string m in moves)
+                {
+                    game.MakeMove(m[0] - 'a', m[1] - '1', m[2] - 'a', m[3] - '1');
+                    Assert.Null(master.MakeMove(m[0] - 'a', m[1] - '1', m[2] - 'a', m[3] - '1'));
+                }
+                Assert.Equal(moves == repeated, game.Same6Moves);
+                Assert.Equal(moves == repeated, master.Same6Moves);
+            }
+        }
+
+        [Fact]
         public void ResignationEndsTheGame()
         {
             var game = new ChessModel();

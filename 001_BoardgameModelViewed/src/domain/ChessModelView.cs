@@ -207,7 +207,7 @@ namespace GameModelView
             }
             for (int i = Plies.Count-1; i >= Plies.Count-moveCount+2; i--)
             {
-                if (Plies[i].From.X!=Plies[i-4].From.X || Plies[i].To.Y!=Plies[i-4].To.Y) 
+                if (Plies[i].From.X!=Plies[i-4].From.X || Plies[i].From.Y!=Plies[i-4].From.Y || Plies[i].To.X!=Plies[i-4].To.X || Plies[i].To.Y!=Plies[i-4].To.Y) 
                 {
                     return false;
                 }

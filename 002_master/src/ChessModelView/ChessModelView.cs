@@ -87,8 +87,8 @@ namespace ChessModelViewSpace
         }internal bool isSame6Moves()
         {int moveCount=6;if(this.Plies.Count<moveCount+2)return false;for(int x=this.Plies.Count-1;x>=
                 this.Plies.Count-moveCount+2;x--)
-            {Coordinate from=this.Plies[x].From;if(from.X==this.Plies[x-4].From.X)
-                {Coordinate to=this.Plies[x].To;if(to.Y==this.Plies[x-4].To.Y)continue;}
+            {Coordinate from=this.Plies[x].From;if(from.X==this.Plies[x-4].From.X&&from.Y==this.Plies[x-4].From.Y)
+                {Coordinate to=this.Plies[x].To;if(to.X==this.Plies[x-4].To.X&&to.Y==this.Plies[x-4].To.Y)continue;}
                 return false;}return true;
         }internal void setStatus(GameStatus newStatus)
         {if(this.Plies.Count==0)this.firstStatus=newStatus;else this.Plies.Top.PlyStatus=
