@@ -16,7 +16,7 @@
             };
 
             public Bishop(Player player) : base(player) { }
-            internal Bishop(Queen queen) : base((Piece)queen) { }
+            internal Bishop(Queen queen) : base(queen) { }
 
             internal override Piece Factory(Player player)
             {

@@ -25,16 +25,14 @@ namespace BoardgameModelViewed
 			Square occupant = Game.Board[x, At.Y + yDelta];
 			if (occupant.IsOpponent(Side))
 				yield return new Cell(x, At.Y + yDelta);
-			Cell at = At;
-			if (at.Y != passantRank) yield break;
+			if (At.Y != passantRank) yield break;
 			Square other = Game.Board[x, At.Y];
 			if (!occupant.IsOccupied && other.IsOpponent(Side) && other is Pawn && Game.Plies.Count > 0)
 			{
 				Cell prevFrom = Game.Plies.Top.From;
 				if (prevFrom.Y == At.Y + yDelta + yDelta)
 				{
-					Cell prevFrom1 = Game.Plies.Top.From;
-					if (prevFrom1.X == x)
+					if (prevFrom.X == x)
 						yield return new Cell(x, At.Y + yDelta);
 				}
 			}

@@ -202,7 +202,7 @@ namespace BoardgameModelViewed
                     newPiece.At = new Cell(toX, toY);
                     game.Pieces.Replace(piece, newPiece);
                     ply.Promotion = newPiece;
-                    ply.Moving = (Pawn)piece;
+                    ply.Moving = piece;
                     piece = newPiece;
                 }
             }
@@ -445,17 +445,16 @@ namespace BoardgameModelViewed
 
         public string[] GetStatusText()
         {
-            var game = this;
             string turn;
             string state = "";
             string message = "";
-            var pos = game.Status;
+            var status = Status;
 
-            if (game.IsUnderway)
+            if (IsUnderway)
             {
-                turn = game.PlayerTurn.ToString();
+                turn = PlayerTurn.ToString();
             }
-            else if ((pos & GameStatus.Setup) != 0)
+            else if ((status & GameStatus.Setup) != 0)
             {
                 turn = "";
             }
@@ -464,30 +463,30 @@ namespace BoardgameModelViewed
                 turn = "GAME OVER";
             }
 
-            if (pos == GameStatus.Check)
+            if (status == GameStatus.Check)
             {
                 state = "Check!";
             }
-            else if ((pos & GameStatus.Win) != 0)
+            else if ((status & GameStatus.Win) != 0)
             {
-                state = game.PlayerTurn.ToString() + " Wins!";
+                state = PlayerTurn.ToString() + " Wins!";
             }
-            else if ((pos & GameStatus.Loss) != 0)
+            else if ((status & GameStatus.Loss) != 0)
             {
-                if (pos == GameStatus.Checkmate)
+                if (status == GameStatus.Checkmate)
                     state = "Checkmate";
-                else if ((pos & GameStatus.Resign) == GameStatus.Resign)
+                else if ((status & GameStatus.Resign) == GameStatus.Resign)
                     state = "Resignation";
                 message = PlayerName(Opponent(this.PlayerTurn)) + " Wins!";
             }
-            else if ((pos & GameStatus.Tie) != 0)
+            else if ((status & GameStatus.Tie) != 0)
             {
                 state = "Draw";
-                if (pos == GameStatus.Stalemate)
+                if (status == GameStatus.Stalemate)
                     message = "Stalemate";
-                else if (pos == GameStatus.NoCaptures)
+                else if (status == GameStatus.NoCaptures)
                     message = "Fifty-move rule";
-                else if (pos == GameStatus.Repetitive)
+                else if (status == GameStatus.Repetitive)
                     message = "3fold repetition";
             }
             else
@@ -495,8 +494,7 @@ namespace BoardgameModelViewed
                 state = "Go";
             }
 
-            string[] statText = { turn, state, message };
-            return statText;
+            return new string[] { turn, state, message };
         }
 
         public bool IsMovable(int cellX, int cellY)

@@ -7,7 +7,7 @@
         public class Rook : Piece
         {
             public Rook(Player player) : base(player) { }
-            internal Rook(Queen queen) : base((Piece)queen) { }
+            internal Rook(Queen queen) : base(queen) { }
 
             internal override Piece Factory(Player player)
             {

@@ -129,8 +129,7 @@ namespace BoardgameModel
                 throw new ArgumentOutOfRangeException("cellX");
             if (cellY < 0 || cellY >= Board.SizeY)
                 throw new ArgumentOutOfRangeException("cellY");
-            var asKing = piece as King;
-            if (asKing != null)
+            if (piece is King)
             {
                 if (Pieces[piece.Side].Count > 0)
                     throw new ArgumentException(
@@ -285,7 +284,7 @@ namespace BoardgameModel
             if (!IsUnderway || Plies.Count == 0)
                 throw new InvalidOperationException("Nothing to undo");
             var peek = Plies.Top;
-            var prompt = peek.Moving.Side;
+            var side = peek.Moving.Side;
             if (peek.Captured == null)
                 OnTokenRemove(peek.To.X, peek.To.Y);
             else
@@ -296,18 +295,18 @@ namespace BoardgameModel
                 OnTokenPlace(peek.To.X, y, peek.Captured.Side, peek.Captured.Token);
             }
             var token = peek.Promotion != null ? Token.Pawn : peek.Moving.Token;
-            OnTokenPlace(peek.From.X, peek.From.Y, prompt, token);
+            OnTokenPlace(peek.From.X, peek.From.Y, side, token);
             //return moved rook to corner if castled
             if (peek.Moving is King)
             {
                 if (peek.IsQueensideCastle)
                 {
-                    OnTokenPlace(0, peek.To.Y, prompt, Token.Rook);
+                    OnTokenPlace(0, peek.To.Y, side, Token.Rook);
                     OnTokenRemove(peek.To.X + 1, peek.To.Y);
                 }
                 else if (peek.IsKingsideCastle)
                 {
-                    OnTokenPlace(Board.SizeX - 1, peek.To.Y, prompt, Token.Rook);
+                    OnTokenPlace(Board.SizeX - 1, peek.To.Y, side, Token.Rook);
                     OnTokenRemove(peek.To.X - 1, peek.To.Y);
                 }
             }
@@ -424,18 +423,18 @@ namespace BoardgameModel
 
         private bool CalcIsThreefoldRepRuleClaimable()
         {
-            int n_START = 3; //a literal derived from the standard
-            if (Plies.Count < n_START * 2)
+            int repetitions = 3; //a literal derived from the standard
+            if (Plies.Count < repetitions * 2)
                 return false; //no game can end in threefold repetition this early
-            var set = new System.Collections.Generic.Dictionary<string, int>();
-            set[startState] = 1;
+            var counts = new System.Collections.Generic.Dictionary<string, int>();
+            counts[startState] = 1;
             for (int i = Plies.Count - 1; i >= 0; i -= 2)
             {
-                int v = 0;
-                set.TryGetValue(Plies[i].state, out v);
-                ++v;
-                set[Plies[i].state] = v;
-                if (v >= n_START)
+                int count = 0;
+                counts.TryGetValue(Plies[i].state, out count);
+                ++count;
+                counts[Plies[i].state] = count;
+                if (count >= repetitions)
                     return true;
             }
             return false;

@@ -179,15 +179,13 @@ namespace GameModel
         
         private bool TryPushMove(int fromX, int fromY, int toX, int toY)
         {
+            Piece piece = Board[fromX, fromY] as Piece;
+            foreach (Coordinate move in piece.GetLegalMoves())
             {
-                Piece piece = Board[fromX, fromY] as Piece;
-                foreach (Coordinate move in piece.GetLegalMoves())
+                if (move.X==toX && move.Y==toY) 
                 {
-                    if (move.X==toX && move.Y==toY) 
-                    {
-                        Plies.Push(piece, toX, toY);
-                        return false;
-                    }
+                    Plies.Push(piece, toX, toY);
+                    return false;
                 }
             }
             return true;
@@ -272,14 +270,12 @@ namespace GameModel
         public void BeginShowMoves(int x, int y)
         {
             OnHilitesClear();
+            Piece piece = Board[x, y] as Piece;
+            if (piece!=null) 
             {
-                Piece piece = Board[x, y] as Piece;
-                if (piece!=null) 
+                foreach (Coordinate move in piece.GetLegalMoves())
                 {
-                    foreach (Coordinate move in piece.GetLegalMoves())
-                    {
-                        OnHiliteChange(move.X, move.Y, true);
-                    }
+                    OnHiliteChange(move.X, move.Y, true);
                 }
             }
         }

@@ -230,15 +230,11 @@ namespace GameModelView
         internal GameStatus CalcStatus()
         {
             bool kingThreatened = IsKingThreatened(PlayerTurn);
+            foreach (Piece p in GetBoardPieces(PlayerTurn))
             {
-                foreach (object _tmp in GetBoardPieces(PlayerTurn))
+                foreach (Coordinate c in p.GetLegalMoves())
                 {
-                    Piece p = (Piece)_tmp;
-                    foreach (object _tmp2 in p.GetLegalMoves())
-                    {
-                        Coordinate c = (Coordinate)_tmp2;
-                        return kingThreatened?(GameStatus.Check):(GameStatus.Go);
-                    }
+                    return kingThreatened?(GameStatus.Check):(GameStatus.Go);
                 }
             }
             return kingThreatened?(GameStatus.Checkmate):(GameStatus.Stalemate);
@@ -246,16 +242,13 @@ namespace GameModelView
         
         internal bool IsKingThreatened(Player kingPlayer)
         {
+            foreach (Piece p in GetBoardPieces(Opponent(kingPlayer)))
             {
-                foreach (object _tmp in GetBoardPieces(Opponent(kingPlayer)))
+                foreach (Coordinate c in p.GetMoves())
                 {
-                    Piece p = (Piece)_tmp;
-                    foreach (Coordinate c in p.GetMoves())
+                    if (Board[c.X, c.Y] is King) 
                     {
-                        if (Board[c.X, c.Y] is King) 
-                        {
-                            return true;
-                        }
+                        return true;
                     }
                 }
             }
@@ -264,15 +257,14 @@ namespace GameModelView
         
         public string[] GetStatus()
         {
-            ChessModelView game = this;
             const string EMPTY_STATUS = "";
             string listStatus;
             string statusMessage = EMPTY_STATUS;
             string winner = EMPTY_STATUS;
-            GameStatus status = game.Status;
-            if (game.IsUnderway) 
+            GameStatus status = Status;
+            if (IsUnderway) 
             {
-                listStatus = game.PlayerTurn.ToString();
+                listStatus = PlayerTurn.ToString();
             }
             else 
             {
@@ -284,7 +276,7 @@ namespace GameModelView
             }
             else if ((status & GameStatus.Win)!=0) 
             {
-                statusMessage = game.PlayerTurn.ToString() + " Wins!";
+                statusMessage = PlayerTurn.ToString() + " Wins!";
             }
             else if ((status & GameStatus.Loss)!=0) 
             {
@@ -318,8 +310,7 @@ namespace GameModelView
             {
                 statusMessage = "Go";
             }
-            string[] s = {listStatus, statusMessage, winner};
-            return s;
+            return new string[] {listStatus, statusMessage, winner};
         }
         
         public static Player Opponent(Player player)

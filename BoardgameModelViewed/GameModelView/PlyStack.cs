@@ -79,7 +79,7 @@ namespace GameModelView
                 newPiece.At = new Coordinate(toX, toY);
                 game.Pieces.Replace(piece, newPiece);
                 ply.Promotion = newPiece;
-                ply.Moving = (Pawn)piece;
+                ply.Moving = piece;
                 piece = newPiece;
             }
             game.Board.squares[toX, toY] = piece;

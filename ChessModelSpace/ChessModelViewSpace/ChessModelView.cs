@@ -106,13 +106,13 @@ namespace ChessModelViewSpace
                 {if(this.Board[opponentMove.X,opponentMove.Y]is King)return true;}}
             return false;
         }public string[]GetStatus()
-        {ChessModelView game=this;string resultTitle="",resultDesc="",resultWinner="";
-            GameStatus status=game.Status;if(game.IsUnderway)resultTitle=game.PlayerTurn.
+        {string resultTitle="",resultDesc="",resultWinner="";
+            GameStatus status=this.Status;if(this.IsUnderway)resultTitle=this.PlayerTurn.
                     ToString();else if((status&GameStatus.Setup)!=0)resultTitle="";else resultTitle=
                     "GAME OVER";if(status==GameStatus.Check)resultDesc="Check!";else if((status&GameStatus.
-                    Win)!=0)resultDesc=game.PlayerTurn.ToString()+" Wins!";else if((status&GameStatus.Loss)!=
+                    Win)!=0)resultDesc=this.PlayerTurn.ToString()+" Wins!";else if((status&GameStatus.Loss)!=
                     0){if(status==GameStatus.Checkmate)resultDesc="Checkmate";else if((status&GameStatus.
-                        Resign)==GameStatus.Resign)resultDesc="Resignation";resultWinner=game.
+                        Resign)==GameStatus.Resign)resultDesc="Resignation";resultWinner=this.
                         PlayerTurn.Opponent.ToString()+" Wins!";}else if((status&GameStatus.Tie)!=0)
             {resultDesc="Draw";if(status==GameStatus.Stalemate)resultWinner="Stalemate";else if(
                         status==GameStatus.NoCaptures)resultWinner="No captures";else if(status==GameStatus.Repetitive)

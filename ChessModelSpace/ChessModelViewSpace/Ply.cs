@@ -215,13 +215,13 @@ namespace ChessModelViewSpace
 				if (piece.Y == promotionY)
 				{ // we promote here!
 					Type piecetype = game.Promotions[piece.Player.Index];
-					object[] thisisreallystupid = { piece.Player };
-					Piece promotedPiece = (Piece) Activator.CreateInstance(piecetype, thisisreallystupid);
+					object[] args = { piece.Player };
+					Piece promotedPiece = (Piece) Activator.CreateInstance(piecetype, args);
 					promotedPiece.Game = this.game;
 					promotedPiece.Place = new Coordinate(newX, newY);
 					this.game.Pieces.replace(piece, promotedPiece); 
 					ply.Promotion = promotedPiece;
-					ply.Moving = (Pawn) piece;
+					ply.Moving = piece;
 					piece = promotedPiece;
 				}
 			}
