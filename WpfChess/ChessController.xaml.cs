@@ -62,8 +62,8 @@ namespace WpfChess
         // Highlight or de-highlight a square.
         public void ChangeHilite(int cellX, int cellY, bool isHilite)
         {
-            TextBlock chunk = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
-            chunk.Background = isHilite ? hiliteBrush : BrushFromCoordinate(cellX, cellY);
+            TextBlock square = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
+            square.Background = isHilite ? hiliteBrush : BrushFromCoordinate(cellX, cellY);
         }
 
         // Clear all highlights and erase the cell selection.
@@ -72,16 +72,16 @@ namespace WpfChess
             Selection = null;
             for (int row = 0; row < model.Board.SizeY; row++) {
                 for (int column = 0; column < model.Board.SizeX; column++) {
-                    TextBlock chunk = (TextBlock)boardGrid.Children[GridLocFromCell(column, row)];
-                    chunk.Background = BrushFromCoordinate(column, row);
+                    TextBlock square = (TextBlock)boardGrid.Children[GridLocFromCell(column, row)];
+                    square.Background = BrushFromCoordinate(column, row);
                 }
             }
         }
         // Clear the contents of a square.
         public void ClearContent(int cellX, int cellY)
         {
-            TextBlock chunk = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
-            chunk.Text = null;
+            TextBlock square = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
+            square.Text = null;
         }
         // Font to display symbolic Unicode characters; none is specified.
         public FontFamily UnicodeSymbolFont
@@ -92,24 +92,24 @@ namespace WpfChess
         // Display a string in the square corresponding to pair of board coordinates.
         public void SetContent(int cellX, int cellY, string text)
         {
-            TextBlock chunk = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
-            chunk.FontSize = boardGrid.ActualHeight / model.Board.SizeY * FontFactor;
-            chunk.TextAlignment = TextAlignment.Center;
-            chunk.VerticalAlignment = VerticalAlignment.Center;
-            chunk.Text = text;
+            TextBlock square = (TextBlock)boardGrid.Children[GridLocFromCell(cellX, cellY)];
+            square.FontSize = boardGrid.ActualHeight / model.Board.SizeY * FontFactor;
+            square.TextAlignment = TextAlignment.Center;
+            square.VerticalAlignment = VerticalAlignment.Center;
+            square.Text = text;
         }
         // Creating a checkerboard grid populated with colored squares.
         private void ConstructCheckerboard()
         {
             for (int row = model.Board.SizeY - 1; row >= 0; row--) {
                 for (int column = 0; column < model.Board.SizeX; column++) {
-                    TextBlock chunk = new TextBlock();
-                    chunk.Tag = boardGrid.Children.Count;
-                    boardGrid.Children.Add(chunk);
-                    chunk.MouseDown += square_MouseDown;
-                    chunk.MouseRightButtonDown += square_MouseRightButtonDown;
-                    chunk.MouseRightButtonUp += square_MouseRightButtonUp;
-                    chunk.Background = BrushFromCoordinate(column, row);
+                    TextBlock square = new TextBlock();
+                    square.Tag = boardGrid.Children.Count;
+                    boardGrid.Children.Add(square);
+                    square.MouseDown += square_MouseDown;
+                    square.MouseRightButtonDown += square_MouseRightButtonDown;
+                    square.MouseRightButtonUp += square_MouseRightButtonUp;
+                    square.Background = BrushFromCoordinate(column, row);
                 }
             }
         }
@@ -120,8 +120,8 @@ namespace WpfChess
                 double fontSize = boardGrid.ActualHeight / model.Board.SizeY * FontFactor;
                 for (int row = model.Board.SizeY - 1; row >= 0; row--) {
                     for (int column = 0; column < model.Board.SizeX; column++) {
-                        TextBlock chunk = (TextBlock)boardGrid.Children[GridLocFromCell(column, row)];
-                        chunk.FontSize = fontSize;
+                        TextBlock square = (TextBlock)boardGrid.Children[GridLocFromCell(column, row)];
+                        square.FontSize = fontSize;
                     }
                 }
             }
