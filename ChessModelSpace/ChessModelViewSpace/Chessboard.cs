@@ -34,9 +34,9 @@ namespace ChessModelViewSpace
 
         internal void Clear()
         {
-            for(int index1=0;index1<XSize;index1++)
-                for(int index2=0;index2<YSize;index2++)
-                    squares[index1,index2]=Square.Empty;
+            for(int x=0;x<XSize;x++)
+                for(int y=0;y<YSize;y++)
+                    squares[x,y]=Square.Empty;
         }
 
         public override string ToString()
@@ -46,8 +46,7 @@ namespace ChessModelViewSpace
             {
                 for(int x=0; ; x++)
                 {
-                    string squareStr=string.Format("{0}",squares[x,y].ToString());
-                    result+=squareStr;
+                    result+=squares[x,y].ToString();
                     if(x>=XSize-1)break;
                     result+=" ";
                 }

@@ -32,22 +32,22 @@ namespace ChessModelViewSpace {
         internal override IEnumerable moves {
             get {
                 int YDelta;
-                int promoteRank;
+                int homeRank;
                 int passantRank;
                 if (Player == Player.White) {
                     YDelta = 1;
-                    promoteRank = 1;
+                    homeRank = 1;
                     passantRank = Game.Board.YSize - 4;
                 }
                 else {
                     YDelta = -1;
-                    promoteRank = Game.Board.YSize - 2;
+                    homeRank = Game.Board.YSize - 2;
                     passantRank = 3;
                 }
                 int nextY = Y + YDelta;
                 if (Game.Board[X, nextY] == Square.Empty) {
                     yield return new Coordinate(X, nextY);
-                    if (Y == promoteRank) {
+                    if (Y == homeRank) {
                         nextY = nextY + YDelta;
                         if (Game.Board[X, nextY] == Square.Empty) yield return new Coordinate(X, nextY);
                     }
