@@ -355,15 +355,15 @@ namespace WinGameControls
 
                     if (isHilited[file, rank]) // inner border
                     {
-                        Pen whitePen = new Pen(brightCell);
-                        Point[] upperLeft = new Point[]
+                        Pen lightPen = new Pen(brightCell);
+                        Point[] innerBorder = new Point[]
                              {
                                 new Point(ulCell.X, ulCell.Y),
                                 new Point(lrCell.X - 1, ulCell.Y),
                                 new Point(lrCell.X - 1, lrCell.Y + 1),
                                 new Point(ulCell.X, lrCell.Y + 1)
                              };
-                        pArgs.Graphics.DrawPolygon(whitePen, upperLeft);
+                        pArgs.Graphics.DrawPolygon(lightPen, innerBorder);
                     }
 
                     // Draw the cell image, if any, within the cell bounds.

@@ -51,8 +51,8 @@ namespace WpfChess
         // a Boolean expression of it.
         public bool ShowQuestion(string message, Player toPlayer)
         {
-            MessageBoxResult val = WpfMessageBox.ShowQuestion(message, "Message to " + ChessModelBase.PlayerName(toPlayer));
-            return (val == MessageBoxResult.OK || val == MessageBoxResult.Yes);
+            MessageBoxResult result = WpfMessageBox.ShowQuestion(message, "Message to " + ChessModelBase.PlayerName(toPlayer));
+            return (result == MessageBoxResult.OK || result == MessageBoxResult.Yes);
         }
 
         // Display the pieces on the board in their initial positions, and clear any
