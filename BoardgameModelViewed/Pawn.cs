@@ -32,7 +32,7 @@ namespace BoardgameModelViewed
 				Cell prevFrom = Game.Plies.Top.From;
 				if (prevFrom.Y == At.Y + yDelta + yDelta)
 				{
-					if (prevFrom.X == x)
+					if (prevFrom.X == x && Game.Plies.Top.Moving == other)
 						yield return new Cell(x, At.Y + yDelta);
 				}
 			}

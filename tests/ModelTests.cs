@@ -120,6 +120,21 @@ namespace ChessTests
             Assert.Equal("p . . P . . . .", Row(game, 5));
             game.UndoMove();
             Assert.Equal(". . . p P . . .", Row(game, 4));
+
+            // The pawn beside e5 came earlier; the last ply only left the square behind it.
+            string[] earlier = { "e2e4", "d7d6", "e4e5", "c8d7", "a2a3", "d6d5", "a3a4", "d7f5" };
+            game = new ChessModel();
+            Play(game, earlier);
+            Assert.Throws<InvalidOperationException>(() => Play(game, "e5d6"));
+            var other = new GameModel.ChessModel();
+            var master = new ChessModelSpace.ChessModel();
+            foreach (string m in earlier)
+            {
+                other.MakeMove(m[0] - 'a', m[1] - '1', m[2] - 'a', m[3] - '1');
+                Assert.Null(master.MakeMove(m[0] - 'a', m[1] - '1', m[2] - 'a', m[3] - '1'));
+            }
+            Assert.Throws<InvalidOperationException>(() => other.MakeMove(4, 4, 3, 5));
+            Assert.Equal("Illegal move", master.MakeMove(4, 4, 3, 5));
         }
 
         [Fact]
@@ -245,6 +260,15 @@ namespace ChessTests
             Assert.Equal("Black: " + Invalid, view.Questions[0]);
             Assert.False(game.IsThreefoldRepDrawOnMoveRequested);
             Assert.Equal("Black|Go|", Status(game));
+
+            // A move that ends the game leaves a pending claim unasked.
+            view = new ScriptedView();
+            game = Game(view);
+            Play(game, "f2f3", "e7e5", "g2g4");
+            game.IsThreefoldRepDrawOnMoveRequested = true;
+            Play(game, "d8h4");
+            Assert.Empty(view.Questions);
+            Assert.Equal("GAME OVER|Checkmate|Black Wins!", Status(game));
         }
 
         [Fact]

@@ -253,7 +253,7 @@ namespace BoardgameModel
             OnStatusUpdate();
 
             //if requested, let opponent accept draw
-            if (IsThreefoldRepDrawOnMoveRequested)
+            if (IsThreefoldRepDrawOnMoveRequested && IsUnderway)
             {
                 if (IsThreefoldRepRuleClaimable)
                 {

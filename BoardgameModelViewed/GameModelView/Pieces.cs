@@ -272,7 +272,7 @@ namespace GameModelView
                     && this.Game.Plies.Count > 0)
                 {
                     var prevPly = this.Game.Plies.Top;
-                    if (prevPly.From.Y == this.At.Y + yDelta + yDelta && prevPly.From.X == x)
+                    if (prevPly.From.Y == this.At.Y + yDelta + yDelta && prevPly.From.X == x && prevPly.Moving == passantSq)
                     {
                         yield return new Coordinate(x, this.At.Y + yDelta);
                     }

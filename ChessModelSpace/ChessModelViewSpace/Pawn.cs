@@ -25,7 +25,7 @@ namespace ChessModelViewSpace {
             if (!bonusNeighbor.IsOpponent(Player) || !(bonusNeighbor is Pawn)) yield break;
             if (Game.Plies.Count <= 0) yield break;
             Coordinate lastFrom = Game.Plies.Top.From;
-            if (lastFrom.Y != Y + yDelta + yDelta || Game.Plies.Top.From.X != x) yield break;
+            if (lastFrom.Y != Y + yDelta + yDelta || Game.Plies.Top.From.X != x || Game.Plies.Top.Moving != bonusNeighbor) yield break;
             yield return new Coordinate(x, Y + yDelta);
         }
 
