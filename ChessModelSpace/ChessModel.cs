@@ -161,7 +161,7 @@ namespace ChessModelSpace
                     }
                     else if(lastPly.IsKingsideCastle)
                     {
-                        this.OnTokenRemove(this.Board.YSize-1,fromY);
+                        this.OnTokenRemove(this.Board.XSize-1,fromY);
                         this.OnTokenPlace(toX-1,toY,lastPly.Moving.Player.Index,
                             Rook.StaticIndex);
                     }

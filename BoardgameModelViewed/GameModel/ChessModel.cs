@@ -169,7 +169,7 @@ namespace GameModel
                 }
                 else if (ply.IsKingsideCastle) 
                 {
-                    OnTokenRemove(Board.YSize-1, fromY);
+                    OnTokenRemove(Board.XSize-1, fromY);
                     OnTokenPlace(toX-1, toY, ply.Moving.Side, Token.Rook);
                 }
             }
