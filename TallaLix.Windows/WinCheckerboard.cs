@@ -364,6 +364,7 @@ namespace WinGameControls
                                 new Point(ulCell.X, lrCell.Y + 1)
                              };
                         pArgs.Graphics.DrawPolygon(lightPen, innerBorder);
+                        lightPen.Dispose();
                     }
 
                     // Draw the cell image, if any, within the cell bounds.
